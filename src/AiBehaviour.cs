@@ -130,9 +130,8 @@ public class AiBehaviour : MonoBehaviour
     void ResetVariables()
     {
         canWalk = true;
-        // Later stops come after 0 to 6 arrivals; with 0, waypointInt is already equal, so the
-        // civilian stops again at once.
-        stopNum = Random.Range(0, 7);
+        // Later stops come after 1 to 6 arrivals, as StopAndWait has set waypointInt to 0.
+        stopNum = Random.Range(1, 7);
         randomWaitTimer = Random.Range(1.5f, 5f);
     }
 

@@ -24,6 +24,22 @@ public class RoundTests
         for (int i = 0; i < 1000 && !animator.GetBool("IsMoving"); i++) Game.Run(1);
         Game.Run(1);
         Assert.NotEqual(paused, (Vector2)civilian.transform.position);
+
+        // Over a round's first minute, no pause is cut short: each lasts the shortest wait, 1 s.
+        Game.Open("2PlayerGame");
+        civilians = Object.FindObjectsOfType<AiBehaviour>();
+        var still = new int[civilians.Length];
+        for (int f = 0; f < 3000; f++)
+        {
+            var before = civilians.Select(c => (Vector2)c.transform.position).ToList();
+            Game.Run(1);
+            for (int i = 0; i < civilians.Length; i++)
+            {
+                bool moved = !before[i].Equals((Vector2)civilians[i].transform.position);
+                Assert.False(moved && still[i] > 0 && still[i] < 50);
+                still[i] = moved ? 0 : still[i] + 1;
+            }
+        }
     }
 
     [Fact]
