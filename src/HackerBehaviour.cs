@@ -39,7 +39,7 @@ public class HackerBehaviour : PlayerBehaviour
             {
                 isHacking = false;
                 // A zero-direction circle cast checks only the overlap at the player's position.
-                RaycastHit2D hit = Physics2D.CircleCast(transform.position, 0.2f, Vector2.zero);
+                RaycastHit2D hit = CircleCastOthers(0.2f);
 
                 if(hit.collider!= null)
                 {
@@ -53,7 +53,7 @@ public class HackerBehaviour : PlayerBehaviour
 
         if(isHacking)
         {
-            RaycastHit2D hit = Physics2D.CircleCast(transform.position, 0.1f, Vector2.zero);
+            RaycastHit2D hit = CircleCastOthers(0.1f);
             
             if(hit.collider != null)
             {

@@ -102,6 +102,20 @@ public class PlayerBehaviour : MonoBehaviour
     {
     }
 
+    // A zero-direction circle cast starts inside the player's own collider, so that one is passed
+    // over and the first other collider that the circle overlaps is hit.
+    protected RaycastHit2D CircleCastOthers(float radius)
+    {
+        foreach (RaycastHit2D hit in Physics2D.CircleCastAll(transform.position, radius, Vector2.zero))
+        {
+            if (hit.collider.gameObject != gameObject)
+            {
+                return hit;
+            }
+        }
+        return new RaycastHit2D();
+    }
+
     public virtual void HandleAnimations()
     {
         // Lower objects draw in front; a y of 2.5 gives order -250.

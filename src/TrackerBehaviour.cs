@@ -36,7 +36,7 @@ public class TrackerBehaviour : PlayerBehaviour
         if(Input.GetButtonDown(grab))
         {
             // Grab range is a circle of radius 1 around the tracker.
-            RaycastHit2D hit = Physics2D.CircleCast(transform.position, 1, Vector2.zero);
+            RaycastHit2D hit = CircleCastOthers(1);
 
 
             if (hit.collider != null)

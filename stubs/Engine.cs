@@ -19,7 +19,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> doomed = new List<GameObject>();
         internal static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
         internal static string activeScene = "", pendingScene;
-        internal static GameObject caster;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static HashSet<(CircleCollider2D, CircleCollider2D)> contacts = new HashSet<(CircleCollider2D, CircleCollider2D)>();
@@ -83,7 +82,6 @@ namespace UnityEngine
             var key = (b.GetType(), message);
             if (!messages.TryGetValue(key, out var method)) messages[key] = method = Find(b.GetType(), message);
             if (method == null || !Runs(b)) return;
-            caster = b.gameObject;
             method.Invoke(b, BindingFlags.DoNotWrapExceptions, null, argument == null ? null : new[] { argument }, null);
         }
 
@@ -148,7 +146,6 @@ namespace UnityEngine
         /// <summary>Runs a coroutine to its next yield, and notes when it may go on.</summary>
         static void Advance(Coroutine c)
         {
-            caster = c.owner.gameObject;
             c.done = !c.routine.MoveNext();
             c.resumeFrame = frame + 1;
             c.resumeTime = time + ((c.routine.Current as WaitForSeconds)?.seconds ?? 0);

@@ -338,13 +338,10 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        /// <summary>With a zero direction: the nearest enabled collider that the circle overlaps, the caster's own left out.</summary>
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction) => new RaycastHit2D
-        {
-            collider = Engine.Live<CircleCollider2D>()
-                .Where(c => c.enabled && c.gameObject != Engine.caster && Engine.Distance(c, origin) < c.radius + radius)
-                .OrderBy(c => Engine.Distance(c, origin)).FirstOrDefault()
-        };
+        /// <summary>With a zero direction: every enabled collider that the circle overlaps, the caster's own too, nearest first.</summary>
+        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction) => Engine.Live<CircleCollider2D>()
+            .Where(c => c.enabled && Engine.Distance(c, origin) < c.radius + radius)
+            .OrderBy(c => Engine.Distance(c, origin)).Select(c => new RaycastHit2D { collider = c }).ToArray();
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2)
         {
