@@ -78,9 +78,9 @@ public class PlayerBehaviour : MonoBehaviour
 
         velocity.x = Input.GetAxisRaw(Horizontal) * speed;
         velocity.y = Input.GetAxisRaw(Vertical) * speed;
-        // MovePosition moves the body through physics, so walls still block it; diagonal input is
-        // not normalised and moves faster.
-        rb.MovePosition(rb.position + velocity * Time.deltaTime);
+        // The physics moves the body at this velocity, however many frames a step takes, and walls
+        // still block it; diagonal input is not normalised and moves faster.
+        rb.velocity = velocity;
 
 
         HandleAnimations();

@@ -22,7 +22,8 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static HashSet<(CircleCollider2D, CircleCollider2D)> contacts = new HashSet<(CircleCollider2D, CircleCollider2D)>();
-        static double time;
+        static double time, physicsTime;
+        const float fixedDeltaTime = 0.02f;
         static int frame;
 
         /// <summary>Unloads every object and builds the named scene at once.</summary>
@@ -59,7 +60,8 @@ namespace UnityEngine
                 b.started = true;
                 Call(b, "Start");
             }
-            Physics(present);
+            // The physics steps every fixedDeltaTime of play, however many frames come between.
+            for (; physicsTime < time - 1e-6; physicsTime += fixedDeltaTime) Physics(present);
             foreach (var b in behaviours.Where(b => b.started)) Call(b, "Update");
             foreach (var c in coroutines.ToList()) Resume(c);
             coroutines.RemoveAll(c => c.done);
@@ -95,6 +97,8 @@ namespace UnityEngine
 
         static void Physics(List<GameObject> present)
         {
+            foreach (var body in present.SelectMany(g => g.components).OfType<Rigidbody2D>())
+                body.transform.position += (Vector3)(body.velocity * fixedDeltaTime);
             var colliders = present.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<CircleCollider2D>().Where(c => c.enabled).ToList();
             var touching = new HashSet<(CircleCollider2D, CircleCollider2D)>();
             for (int i = 0; i < colliders.Count; i++)

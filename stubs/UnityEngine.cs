@@ -309,9 +309,7 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 position => transform.position;
-
-        public void MovePosition(Vector2 position) => transform.position = position;
+        public Vector2 velocity;
     }
 
     public class Collider2D : Behaviour

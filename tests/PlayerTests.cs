@@ -14,7 +14,7 @@ public class PlayerTests
         var tracker = Game.Find<TrackerBehaviour>();
         Vector2 start = tracker.transform.position, hackerStart = hacker.transform.position;
         Input.SetAxis("HorizontalP2", -1);
-        Game.Run(50);
+        Game.Run(51);
         Assert.Equal(start.x - 2.3f, tracker.transform.position.x, 3);
         Assert.Equal(start.y, tracker.transform.position.y);
         Assert.Equal(hackerStart, (Vector2)hacker.transform.position);
@@ -27,6 +27,12 @@ public class PlayerTests
         Input.SetAxis("HorizontalP2", 0);
         Game.Run(1);
         Assert.False(tracker.GetComponent<Animator>().GetBool("IsMoving"));
+
+        // At 200 frames a second, four to a physics step, it still walks speed units a second.
+        start = tracker.transform.position;
+        Input.SetAxis("HorizontalP2", 1);
+        for (int i = 0; i < 200; i++) Engine.Step(0.005f);
+        Assert.Equal(start.x + 2.3f, tracker.transform.position.x, 1);
     }
 
     [Fact]
