@@ -51,7 +51,7 @@ public class TerminalBehaviour : MonoBehaviour
     {
         mySlider.value = hackingPercentage;
 
-        if(isBeingHacked)
+        if(isBeingHacked && !hasBeenHacked)
         {
             // TimeModifier is percent per second; at 20 a full hack takes 5 seconds.
             hackingPercentage += Time.deltaTime * TimeModifier;
