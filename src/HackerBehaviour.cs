@@ -126,7 +126,7 @@ public class HackerBehaviour : PlayerBehaviour
     }
 
 
-    public override void EmptyFunction()
+    public override void FlashColor()
     {
         if(Input.GetButtonDown(flash))
         {

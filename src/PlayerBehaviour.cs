@@ -69,7 +69,7 @@ public class PlayerBehaviour : MonoBehaviour
             Grabbing();
         }
 
-        EmptyFunction();
+        FlashColor();
         Ability();
     }
 
@@ -98,7 +98,7 @@ public class PlayerBehaviour : MonoBehaviour
     {
     }
 
-    public virtual void EmptyFunction()
+    public virtual void FlashColor()
     {
     }
 
