@@ -76,7 +76,7 @@ public class AiBehaviour : MonoBehaviour
         {
             currentWaypoint = Random.Range(0,waypoints.Length);
             accuracy = Random.Range(1f,3f);
-            waypointInt = (waypointInt+1);
+            waypointInt = waypointInt + 1;
         }
 
         // This check runs every frame until StopAndWait resets waypointInt, so the coroutine

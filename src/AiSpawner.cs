@@ -21,7 +21,7 @@ public class AiSpawner : MonoBehaviour
         // Runs maxNumberAi - 1 times, so a value of 10 spawns 9 civilians; positions may repeat.
         for(int i = 0; i< maxNumberAi-1; i++)
         {
-            Instantiate(AiGameObjs[randomGameObjInt].gameObject,randomSpawnPoints[randomPlaceInt].position, Quaternion.identity);
+            Instantiate(AiGameObjs[randomGameObjInt],randomSpawnPoints[randomPlaceInt].position, Quaternion.identity);
             randomPlaceInt = Random.Range(0,randomSpawnPoints.Length);
             randomGameObjInt = Random.Range(0,AiGameObjs.Length);
         }

@@ -49,7 +49,7 @@ public class TrackerBehaviour : PlayerBehaviour
                 {
                     hit.collider.GetComponent<AiBehaviour>().isDead = true;
                     CivisKilled = CivisKilled + 1;
-                    heartImage.GetComponent<Image>().fillAmount -= dividedAmount;
+                    heartImage.fillAmount -= dividedAmount;
                     StartCoroutine(ShowUI());
 
 

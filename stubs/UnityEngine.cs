@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
 
         public T AddComponent<T>() where T : Component, new()
         {
